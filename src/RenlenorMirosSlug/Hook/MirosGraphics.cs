@@ -190,7 +190,7 @@ namespace renlenor.MirosSlug.Hook
         public bool IsHitAvaiable
         {
             get => !hasPlaySound && timer >= 4f;
-            set => hasPlaySound = value;
+            set => hasPlaySound = !value;
         }
     }
 }

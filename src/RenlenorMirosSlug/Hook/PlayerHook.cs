@@ -125,6 +125,7 @@ namespace renlenor.MirosSlug.Hook
                                 if (Custom.DistLess(HitCheckStartPos, bodyChunk.pos,25) || Custom.DistLess(HitCheckStartPos, bodyChunk.pos + new Vector2(10,0),25))
                                 {
                                     player.room.PlaySound(SoundID.Miros_Beak_Snap_Hit_Slugcat, player.mainBodyChunk.pos);
+                                    var preHealth = (realCreature.State as HealthState).health;
                                     if(realCreature is Lizard)
                                         realCreature.Violence(player.mainBodyChunk, new Vector2(player.flipDirection * 10, Random.Range(-3, 3)), realCreature.bodyChunks[1], null, Creature.DamageType.Bite, 1f, 0f);
                                     else
@@ -132,7 +133,6 @@ namespace renlenor.MirosSlug.Hook
                                     
                                     if(!realCreature.dead)
                                     {
-                                        var preHealth = (realCreature.State as HealthState).health;
                                         //1/4 食物
                                         if(preHealth < 0.5f ||  preHealth - (realCreature.State as HealthState).health < 0.5f)
                                         {
