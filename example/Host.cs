@@ -7,7 +7,6 @@ using UnityEngine;
 
 public static class Host
 {
-    // as BepInEx, then as Rain World, which resolves a mod's files from its folder
     public static void Load(string modFolder)
     {
         foreach (var plugin in typeof(renlenor.MirosSlug.MirosSlugMod).Assembly.GetTypes().Where(type => type.IsDefined(typeof(BepInPlugin), false)))
@@ -16,12 +15,12 @@ public static class Host
         new RainWorld().OnModsInit();
     }
 
-    public static T Place<T>(Room room, T creature, Vector2 pos) where T : Creature
+    static T Place<T>(Room room, T creature, Vector2 pos) where T : Creature
     {
         creature.room = room;
         room.abstractRoom.creatures.Add(creature.abstractCreature);
         for (int i = 0; i < creature.bodyChunks.Length; i++)
-            creature.bodyChunks[i].pos = creature is Player ? pos - new Vector2(0f, 17f * i) : pos;
+            creature.bodyChunks[i].pos = pos - new Vector2(0f, 17f * i);
         return creature;
     }
 
@@ -45,11 +44,10 @@ public static class Host
         for (int i = 0; i < frames; i++)
         {
             player.Update(false);
-            ((PlayerGraphics)player.graphicsModule).DrawSprites(sLeaser, rCam, 1f, Vector2.zero);
+            player.graphicsModule.DrawSprites(sLeaser, rCam, 1f, Vector2.zero);
         }
     }
 
-    // dotnet run --project example -- MODFOLDER [SLUGCAT]
     static void Main(string[] args)
     {
         Load(args[0]);
@@ -59,14 +57,16 @@ public static class Host
         var lizard = AddLizard(room, new Vector2(125f, 100f));
         lizard.damageResistance = 4f;
         var sLeaser = Dress(player, rCam);
-        Console.WriteLine($"sprites: {sLeaser.sprites.Length}, eye: {(sLeaser.sprites.Length > 12 ? sLeaser.sprites[12].color : "none")}");
         player.Jump();
-        Console.WriteLine($"jump boost: {player.jumpBoost}");
-        Console.WriteLine($"grabability of the lizard: {player.Grabability(lizard)}");
         Run(player, sLeaser, rCam, 120);
-        Console.WriteLine($"lizard health: {((HealthState)lizard.State).health}, dead: {lizard.dead}");
-        Console.WriteLine($"food: {player.playerState.foodInStomach} pips and {player.playerState.quarterFoodPoints} quarters");
-        Console.WriteLine($"sounds: {string.Join(", ", room.playedSounds.GroupBy(sound => sound).Select(sounds => $"{sounds.Key} x{sounds.Count()}"))}");
-        Console.WriteLine($"sparks: {room.updateList.OfType<Spark>().Count()}");
+        Console.WriteLine($"""
+            sprites: {sLeaser.sprites.Length}, eye: {(sLeaser.sprites.Length > 12 ? sLeaser.sprites[12].color : "none")}
+            jump boost: {player.jumpBoost}
+            grabability of the lizard: {player.Grabability(lizard)}
+            lizard health: {((HealthState)lizard.State).health}, dead: {lizard.dead}
+            food: {player.playerState.foodInStomach} pips and {player.playerState.quarterFoodPoints} quarters
+            sounds: {string.Join(", ", room.playedSounds.GroupBy(sound => sound).Select(sounds => $"{sounds.Key} x{sounds.Count()}"))}
+            sparks: {room.updateList.OfType<Spark>().Count()}
+            """);
     }
 }

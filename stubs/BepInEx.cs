@@ -3,22 +3,12 @@ using System;
 
 namespace BepInEx
 {
-    [AttributeUsage(AttributeTargets.Class)]
-    public class BepInPlugin : Attribute
-    {
-        public BepInPlugin(string GUID, string Name, string Version) { }
-    }
+    public class BepInPlugin : Attribute { public BepInPlugin(string GUID, string Name, string Version) { } }
 
-    public abstract class BaseUnityPlugin
-    {
-        protected Logging.ManualLogSource Logger { get; } = new();
-    }
+    public abstract class BaseUnityPlugin { protected Logging.ManualLogSource Logger { get; } = new(); }
 }
 
 namespace BepInEx.Logging
 {
-    public class ManualLogSource
-    {
-        public void LogError(object data) => Console.WriteLine(data);
-    }
+    public class ManualLogSource { public void LogError(object data) => Console.WriteLine(data); }
 }

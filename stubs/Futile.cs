@@ -1,33 +1,25 @@
-// Stand-in for Futile, Rain World's renderer: it only keeps what the mod sets on its sprites and which atlas elements are loaded.
+// Stand-in for Futile, Rain World's renderer: it keeps what is set on sprites and which atlas elements are loaded.
 using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 
-public static class Futile
-{
-    public static FAtlasManager atlasManager = new();
-}
+public static class Futile { public static FAtlasManager atlasManager = new(); }
 
 public class FAtlasManager
 {
-    // the game's own elements that the code names
     readonly HashSet<string> elementNames = new() { "Circle20", "LizardScaleA3", "Futile_White" };
 
-    // the path is resolved from the current folder, the mod folder
     public void LoadAtlas(string atlasPath)
     {
         foreach (var frame in ((JObject)JObject.Parse(File.ReadAllText(atlasPath + ".txt"))["frames"]).Properties())
             elementNames.Add(Path.ChangeExtension(frame.Name, null));
     }
 
-    public FAtlasElement GetElementWithName(string elementName) => elementNames.Contains(elementName) ? new FAtlasElement { name = elementName } : throw new KeyNotFoundException("Couldn't find element named '" + elementName + "'");
+    public FAtlasElement GetElementWithName(string elementName) => elementNames.Contains(elementName) ? new FAtlasElement { name = elementName } : throw new KeyNotFoundException(elementName);
 }
 
-public class FAtlasElement
-{
-    public string name;
-}
+public class FAtlasElement { public string name; }
 
 public class FNode
 {
@@ -47,7 +39,4 @@ public class FSprite : FNode
     public FSprite(string elementName, bool quadType) => element = Futile.atlasManager.GetElementWithName(elementName);
 }
 
-public class FContainer : FNode
-{
-    public void AddChild(FNode node) => node.container = this;
-}
+public class FContainer : FNode { public void AddChild(FNode node) => node.container = this; }

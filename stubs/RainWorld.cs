@@ -1,12 +1,9 @@
-// Stand-in for Rain World's game code: only what the mod touches, with no physics, AI or rendering. Each method that the mod hooks runs through its On.* hooks.
+// Stand-in for Rain World's game code: only what the mod touches, no physics, AI or rendering. Hooked methods run through their On.* hooks.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class RainWorld
-{
-    public void OnModsInit() => Hooks.Run<On.RainWorld.orig_OnModsInit>(On.RainWorld.OnModsInit, self => { })(this);
-}
+public class RainWorld { public void OnModsInit() => Hooks.Run<On.RainWorld.orig_OnModsInit>(On.RainWorld.OnModsInit, self => { })(this); }
 
 public class World { }
 
@@ -21,23 +18,16 @@ public class Room
 
     public void AddObject(object obj) => updateList.Add(obj);
     public void PlaySound(SoundID soundId, Vector2 pos, float vol = 1f, float pitch = 1f) => playedSounds.Add(soundId);
-    // tiles are 20 pixels wide
     public Tile GetTile(Vector2 pos) => new() { Solid = solidTiles.Contains(((int)Math.Floor(pos.x / 20f), (int)Math.Floor(pos.y / 20f))) };
 
     public class Tile { public bool Solid; }
 }
 
-public class AbstractRoom
-{
-    public List<AbstractCreature> creatures = new();
-}
+public class AbstractRoom { public List<AbstractCreature> creatures = new(); }
 
 public class CreatureState { }
 
-public class HealthState : CreatureState
-{
-    public float health = 1f;
-}
+public class HealthState : CreatureState { public float health = 1f; }
 
 public class PlayerState : CreatureState
 {
@@ -82,7 +72,7 @@ public class PhysicalObject
 {
     public BodyChunk[] bodyChunks;
     public Room room;
-    public GraphicsModule graphicsModule;
+    public PlayerGraphics graphicsModule;
     public BodyChunk firstChunk => bodyChunks[0];
 
     public PhysicalObject(int chunks)
@@ -93,10 +83,7 @@ public class PhysicalObject
     }
 }
 
-public class Spark
-{
-    public Spark(Vector2 pos, Vector2 vel, Color color, object lizard, int standardLifeTime, int exceptionalLifeTime) { }
-}
+public class Spark { public Spark(Vector2 pos, Vector2 vel, Color color, object lizard, int standardLifeTime, int exceptionalLifeTime) { } }
 
 public class Creature : PhysicalObject
 {
@@ -105,7 +92,6 @@ public class Creature : PhysicalObject
     public AbstractCreature abstractCreature;
     public bool dead;
     public int stun;
-    // the host may set another
     public float damageResistance = 1f;
     public CreatureState State => abstractCreature.state;
     public BodyChunk mainBodyChunk => bodyChunks[0];
@@ -129,15 +115,12 @@ public class Creature : PhysicalObject
     public virtual void Stun(int st) => stun = Math.Max(stun, st);
 }
 
-public class Lizard : Creature
-{
-    public Lizard(AbstractCreature abstractCreature, World world) : base(abstractCreature, world, 3) { }
-}
+public class Lizard : Creature { public Lizard(AbstractCreature abstractCreature, World world) : base(abstractCreature, world, 3) { } }
 
 public class Player : Creature
 {
     public enum ObjectGrabability { CantGrab, OneHand }
-    public enum BodyModeIndex { Default, Stand, Crawl }
+    public enum BodyModeIndex { Default, Stand }
 
     public struct InputPackage
     {
@@ -183,7 +166,7 @@ public class Spear : PhysicalObject
     {
         if (r.obj is not Creature creature)
             return false;
-        creature.Violence(self.firstChunk, self.firstChunk.vel * self.firstChunk.mass, r.chunk, r.onAppendagePos, Creature.DamageType.Stab, 1f, 0f);
+        creature.Violence(self.firstChunk, null, r.chunk, r.onAppendagePos, Creature.DamageType.Stab, 1f, 0f);
         self.LodgeInCreature(r, e);
         return true;
     })(this, result, eu);
@@ -199,20 +182,12 @@ public class RoomCamera
 
     public FContainer ReturnFContainer(string layerName) => containers.TryGetValue(layerName, out var container) ? container : containers[layerName] = new FContainer();
 
-    public class SpriteLeaser
-    {
-        public FSprite[] sprites;
-    }
+    public class SpriteLeaser { public FSprite[] sprites; }
 }
 
-public class GraphicsModule { }
-
-public class PlayerGraphics : GraphicsModule
+public class PlayerGraphics
 {
-    public struct PlayerSpineData
-    {
-        public Vector2 outerPos, perp;
-    }
+    public struct PlayerSpineData { public Vector2 outerPos, perp; }
 
     public Player player;
 
@@ -226,7 +201,6 @@ public class PlayerGraphics : GraphicsModule
         self.AddToContainer(s, c, null);
     })(this, sLeaser, rCam);
 
-    // the head (3) and the face (9) on the head's chunk, the rest on the hips
     public void DrawSprites(RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam, float timeStacker, Vector2 camPos) => Hooks.Run<On.PlayerGraphics.orig_DrawSprites>(On.PlayerGraphics.DrawSprites, (self, s, c, t, cam) =>
     {
         for (int i = 0; i < 12; i++)
@@ -245,7 +219,6 @@ public class PlayerGraphics : GraphicsModule
             sprite.color = Color.white;
     })(this, sLeaser, rCam, palette);
 
-    // from the hips away from the head
     public PlayerSpineData SpinePosition(float s, float timeStacker)
     {
         var dir = (player.bodyChunks[1].pos - player.bodyChunks[0].pos).normalized;
@@ -257,8 +230,12 @@ namespace RWCustom
 {
     public static class Custom
     {
-        public static Vector2 RNV() => DegToVec(UnityEngine.Random.Range(0f, 360f));
-        public static Vector2 DegToVec(float ang) => new((float)Math.Sin(ang * Math.PI / 180.0), (float)Math.Cos(ang * Math.PI / 180.0));
+        public static Vector2 RNV()
+        {
+            var angle = UnityEngine.Random.Range(0f, 2f * (float)Math.PI);
+            return new((float)Math.Cos(angle), (float)Math.Sin(angle));
+        }
+
         public static float VecToDeg(Vector2 v) => (float)(Math.Atan2(v.x, v.y) * 180.0 / Math.PI);
         public static Vector2 DirVec(Vector2 a, Vector2 b) => (b - a).normalized;
         public static float Dist(Vector2 a, Vector2 b) => (b - a).magnitude;

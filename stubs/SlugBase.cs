@@ -14,9 +14,8 @@ namespace SlugBase.DataTypes
 
         public Color? GetColor(PlayerGraphics pg)
         {
-            var story = Directory.GetFiles("slugbase", "*.json").Select(file => JObject.Parse(File.ReadAllText(file)))
-                .Where(character => (string)character["id"] == pg.player.slugcatStats.name.value)
-                .Select(character => (string)character.SelectToken($"features.custom_colors[?(@.name == '{Name}')].story")).FirstOrDefault(hex => hex != null);
+            var story = (string)Directory.GetFiles("slugbase", "*.json").Select(file => JObject.Parse(File.ReadAllText(file)))
+                .FirstOrDefault(character => (string)character["id"] == pg.player.slugcatStats.name.value)?.SelectToken($"features.custom_colors[?(@.name == '{Name}')].story");
             if (story == null)
                 return null;
             var rgb = System.Convert.ToInt32(story.TrimStart('#'), 16);

@@ -33,8 +33,5 @@ namespace UnityEngine
         public static int Range(int min, int max) => random.Next(min, max);
     }
 
-    public static class Time
-    {
-        public static float deltaTime = 1f / 40f;
-    }
+    public static class Time { public static float deltaTime = 1f / 40f; }
 }

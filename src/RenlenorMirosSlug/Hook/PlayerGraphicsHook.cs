@@ -22,12 +22,7 @@ namespace renlenor.MirosSlug.Hook
             orig(self, ow);
 
             if(self.player.slugcatStats.name.value == "MirosSlug")
-            {
-                if(!allGraphics.TryGetValue(self, out var graphics))
-                {
-                    allGraphics.Add(self, new MirosGraphics(self));
-                }
-            }
+                allGraphics.Add(self, new MirosGraphics(self));
         }
 
         private static void PlayerGraphics_InitiateSprites(On.PlayerGraphics.orig_InitiateSprites orig, PlayerGraphics self, RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam)
