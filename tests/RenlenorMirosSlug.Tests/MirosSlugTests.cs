@@ -79,12 +79,13 @@ namespace renlenor.MirosSlug.Tests
         void RunOneSnap(Player mirosSlug) => Host.Run(mirosSlug, Host.Dress(mirosSlug, rCam), rCam, 20);
 
         [Fact]
-        public void BeakSparesPlayersAndHitsSolidTiles()
+        public void BeakSparesPlayersBitesOnceAKillAndHitsSolidTiles()
         {
             var white = Host.AddPlayer(room, "White", new Vector2(125f, 100f));
+            Host.AddLizard(room, new Vector2(125f, 100f)).abstractCreature.state = new CreatureState();
             room.solidTiles.Add((6, 5));
             RunOneSnap(AddPlayer());
-            Assert.Equal(new[] { SoundID.Miros_Beak_Snap_Hit_Other }, room.playedSounds);
+            Assert.Equal(new[] { SoundID.Miros_Beak_Snap_Hit_Slugcat, SoundID.Miros_Beak_Snap_Hit_Other }, room.playedSounds);
             Assert.False(white.dead);
         }
 

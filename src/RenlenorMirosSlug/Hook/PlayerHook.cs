@@ -125,7 +125,7 @@ namespace renlenor.MirosSlug.Hook
                                 if (Custom.DistLess(HitCheckStartPos, bodyChunk.pos,25) || Custom.DistLess(HitCheckStartPos, bodyChunk.pos + new Vector2(10,0),25))
                                 {
                                     player.room.PlaySound(SoundID.Miros_Beak_Snap_Hit_Slugcat, player.mainBodyChunk.pos);
-                                    var preHealth = (realCreature.State as HealthState).health;
+                                    var preHealth = (realCreature.State as HealthState)?.health ?? 1f;
                                     if(realCreature is Lizard)
                                         realCreature.Violence(player.mainBodyChunk, new Vector2(player.flipDirection * 10, Random.Range(-3, 3)), realCreature.bodyChunks[1], null, Creature.DamageType.Bite, 1f, 0f);
                                     else
@@ -134,11 +134,11 @@ namespace renlenor.MirosSlug.Hook
                                     if(!realCreature.dead)
                                     {
                                         //1/4 食物
-                                        if(preHealth < 0.5f ||  preHealth - (realCreature.State as HealthState).health < 0.5f)
+                                        if(preHealth < 0.5f ||  preHealth - ((realCreature.State as HealthState)?.health ?? 1f) < 0.5f)
                                         {
                                             player.AddQuarterFood();
                                         }
-                                        else if(preHealth < 1f || preHealth - (realCreature.State as HealthState).health <1f)
+                                        else if(preHealth < 1f || preHealth - ((realCreature.State as HealthState)?.health ?? 1f) <1f)
                                         {
                                             player.AddQuarterFood();
                                             player.AddQuarterFood();
@@ -147,10 +147,10 @@ namespace renlenor.MirosSlug.Hook
                                         {
                                             player.AddFood(1);
                                         }
-                                        hasHit = true;
                                         player.room.AddObject(new  Spark(HitCheckStartPos, Custom.RNV() * 15, Color.white, null, 8, 48));
-                                        break;
                                     }
+                                    hasHit = true;
+                                    break;
                                 }
                             }
                         }
