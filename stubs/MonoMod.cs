@@ -50,7 +50,7 @@ namespace On
         public delegate void orig_ctor(global::PlayerGraphics self, PhysicalObject ow);
         public delegate void orig_InitiateSprites(global::PlayerGraphics self, RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam);
         public delegate void orig_DrawSprites(global::PlayerGraphics self, RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam, float timeStacker, Vector2 camPos);
-        public delegate void orig_AddToContainer(global::PlayerGraphics self, RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam, FContainer newContatiner);
+        public delegate void orig_AddToContainer(global::PlayerGraphics self, RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam, FContainer newContainer);
         public delegate void orig_ApplyPalette(global::PlayerGraphics self, RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam, RoomPalette palette);
         public static Action<orig_ctor, global::PlayerGraphics, PhysicalObject> ctor;
         public static Action<orig_InitiateSprites, global::PlayerGraphics, RoomCamera.SpriteLeaser, RoomCamera> InitiateSprites;

@@ -207,11 +207,11 @@ public class PlayerGraphics
             s.sprites[i].SetPosition(self.player.bodyChunks[i == 3 || i == 9 ? 0 : 1].pos - cam);
     })(this, sLeaser, rCam, timeStacker, camPos);
 
-    public void AddToContainer(RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam, FContainer newContatiner) => Hooks.Run<On.PlayerGraphics.orig_AddToContainer>(On.PlayerGraphics.AddToContainer, (self, s, c, container) =>
+    public void AddToContainer(RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam, FContainer newContainer) => Hooks.Run<On.PlayerGraphics.orig_AddToContainer>(On.PlayerGraphics.AddToContainer, (self, s, c, container) =>
     {
         foreach (var sprite in s.sprites)
             (container ?? c.ReturnFContainer("Midground")).AddChild(sprite);
-    })(this, sLeaser, rCam, newContatiner);
+    })(this, sLeaser, rCam, newContainer);
 
     public void ApplyPalette(RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam, RoomPalette palette) => Hooks.Run<On.PlayerGraphics.orig_ApplyPalette>(On.PlayerGraphics.ApplyPalette, (self, s, c, p) =>
     {

@@ -172,7 +172,7 @@ namespace renlenor.MirosSlug.Hook
             }
         }
 
-        public void AddToContainer(RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam, FContainer? newContatiner)
+        public void AddToContainer(RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam, FContainer? newContainer)
         {
             FContainer transformContainer = rCam.ReturnFContainer("Midground");
             for (int i = startLength; i < sLeaser.sprites.Length; i++)
@@ -187,7 +187,7 @@ namespace renlenor.MirosSlug.Hook
             sLeaser.sprites[startLength].color = color;
         }
 
-        public bool IsHitAvaiable
+        public bool IsHitAvailable
         {
             get => !hasPlaySound && timer >= 4f;
             set => hasPlaySound = !value;

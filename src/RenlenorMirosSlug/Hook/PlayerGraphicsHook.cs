@@ -39,11 +39,11 @@ namespace renlenor.MirosSlug.Hook
                 graphics.DrawSprite(sLeaser, rCam, timeStacker, camPos);
         }
 
-        private static void PlayerGraphics_AddToContainer(On.PlayerGraphics.orig_AddToContainer orig, PlayerGraphics self, RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam, FContainer newContatiner)
+        private static void PlayerGraphics_AddToContainer(On.PlayerGraphics.orig_AddToContainer orig, PlayerGraphics self, RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam, FContainer newContainer)
         {
-            orig(self, sLeaser, rCam, newContatiner);
+            orig(self, sLeaser, rCam, newContainer);
             if(allGraphics.TryGetValue(self, out var graphics))
-                graphics.AddToContainer(sLeaser, rCam, newContatiner);
+                graphics.AddToContainer(sLeaser, rCam, newContainer);
         }
 
         private static void PlayerGraphics_ApplyPalette(On.PlayerGraphics.orig_ApplyPalette orig, PlayerGraphics self, RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam, RoomPalette palette)

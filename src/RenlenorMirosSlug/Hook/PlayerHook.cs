@@ -6,7 +6,7 @@ namespace renlenor.MirosSlug.Hook
 {
     public class PlayerHook
     {
-        public static ConditionalWeakTable<Player, MiorsPlayer> allPlayers;
+        public static ConditionalWeakTable<Player, MirosPlayer> allPlayers;
 
         public static void OnModInit()
         {
@@ -40,7 +40,7 @@ namespace renlenor.MirosSlug.Hook
             {
                 if(!allPlayers.TryGetValue(self, out var player))
                 {
-                    allPlayers.Add(self, new MiorsPlayer(self));
+                    allPlayers.Add(self, new MirosPlayer(self));
                 }
             }
         }
@@ -77,12 +77,12 @@ namespace renlenor.MirosSlug.Hook
         }
     }
 
-    public class MiorsPlayer
+    public class MirosPlayer
     {
         System.WeakReference<Player> playerRef;
         MirosGraphics graphics;
 
-        public MiorsPlayer(Player player) 
+        public MirosPlayer(Player player) 
         { 
             playerRef = new System.WeakReference<Player>(player);
         }
@@ -104,7 +104,7 @@ namespace renlenor.MirosSlug.Hook
 
             if(graphics != null || (player.graphicsModule != null && PlayerGraphicsHook.allGraphics.TryGetValue(player.graphicsModule as PlayerGraphics, out graphics)))
             {
-                if(graphics.IsHitAvaiable && player.room != null)
+                if(graphics.IsHitAvailable && player.room != null)
                 {
                     var HitCheckStartPos = player.mainBodyChunk.pos;
                     HitCheckStartPos.x += player.flipDirection * 25;
@@ -161,7 +161,7 @@ namespace renlenor.MirosSlug.Hook
                     else
                         player.room.PlaySound(SoundID.Miros_Beak_Snap_Miss, player.mainBodyChunk.pos, 0.9f, 0);
 
-                    graphics.IsHitAvaiable = false;
+                    graphics.IsHitAvailable = false;
                 }
             }
         }
