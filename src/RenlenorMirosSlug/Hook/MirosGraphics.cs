@@ -157,16 +157,16 @@ namespace renlenor.MirosSlug.Hook
             Vector2 vector4 = Vector2.Perpendicular(vector3);
             for (int i = 0; i < feathersLength; i++)
             {
-                sLeaser.sprites[Feather(i)].SetPosition(vector + vector3 * Mathf.InverseLerp(0f, (float)(feathersLength - 1), (float)i) * Custom.Dist(vector, vector2) - camPos);
+                sLeaser.sprites[Feather(i)].SetPosition(vector + vector3 * Mathf.InverseLerp(0f, feathersLength - 1, i) * Custom.Dist(vector, vector2) - camPos);
                 sLeaser.sprites[Feather(i)].rotation = Custom.VecToDeg(vector4) * player.player.flipDirection * -1;
             }
 
             for (int i = 0; i < tailFeathersLength; i++)
             {
-                PlayerGraphics.PlayerSpineData playerSpineData = player.SpinePosition(Mathf.Lerp(0f, 1f, Mathf.InverseLerp(0f, (float)(tailFeathersLength - 1), (float)i)), timeStacker);
+                PlayerGraphics.PlayerSpineData playerSpineData = player.SpinePosition(Mathf.Lerp(0f, 1f, Mathf.InverseLerp(0f, tailFeathersLength - 1, i)), timeStacker);
                 sLeaser.sprites[TailFeather(i)].x = playerSpineData.outerPos.x - camPos.x;
                 sLeaser.sprites[TailFeather(i)].y = playerSpineData.outerPos.y - camPos.y;
-                sLeaser.sprites[TailFeather(i)].scaleY = Custom.LerpMap((float)i, (float)(tailFeathersLength - 1), 0f, 0.3f, 0.8f);
+                sLeaser.sprites[TailFeather(i)].scaleY = Custom.LerpMap(i, tailFeathersLength - 1, 0f, 0.3f, 0.8f);
                 float num9 = Custom.VecToDeg(playerSpineData.perp);
                 sLeaser.sprites[TailFeather(i)].rotation = ((num9 < 0f) ? (num9 + 180f) : num9);
             }
