@@ -151,14 +151,14 @@ namespace renlenor.MirosSlug.Hook
             sLeaser.sprites[startLength].y += 3f;
             sLeaser.sprites[startLength].x -= 1 * player.player.flipDirection;
 
-            Vector2 vector = Vector2.Lerp(player.player.bodyChunks[0].lastLastPos, player.player.bodyChunks[0].pos, timeStacker);
-            Vector2 vector2 = Vector2.Lerp(player.player.bodyChunks[1].lastLastPos, player.player.bodyChunks[1].pos, timeStacker);
-            Vector2 vector3 = Custom.DirVec(vector, vector2);
-            Vector2 vector4 = Vector2.Perpendicular(vector3);
+            Vector2 upperPos = Vector2.Lerp(player.player.bodyChunks[0].lastLastPos, player.player.bodyChunks[0].pos, timeStacker);
+            Vector2 lowerPos = Vector2.Lerp(player.player.bodyChunks[1].lastLastPos, player.player.bodyChunks[1].pos, timeStacker);
+            Vector2 bodyDir = Custom.DirVec(upperPos, lowerPos);
+            Vector2 bodyPerp = Vector2.Perpendicular(bodyDir);
             for (int i = 0; i < feathersLength; i++)
             {
-                sLeaser.sprites[Feather(i)].SetPosition(vector + vector3 * Mathf.InverseLerp(0f, feathersLength - 1, i) * Custom.Dist(vector, vector2) - camPos);
-                sLeaser.sprites[Feather(i)].rotation = Custom.VecToDeg(vector4) * player.player.flipDirection * -1;
+                sLeaser.sprites[Feather(i)].SetPosition(upperPos + bodyDir * Mathf.InverseLerp(0f, feathersLength - 1, i) * Custom.Dist(upperPos, lowerPos) - camPos);
+                sLeaser.sprites[Feather(i)].rotation = Custom.VecToDeg(bodyPerp) * player.player.flipDirection * -1;
             }
 
             for (int i = 0; i < tailFeathersLength; i++)
@@ -167,8 +167,8 @@ namespace renlenor.MirosSlug.Hook
                 sLeaser.sprites[TailFeather(i)].x = playerSpineData.outerPos.x - camPos.x;
                 sLeaser.sprites[TailFeather(i)].y = playerSpineData.outerPos.y - camPos.y;
                 sLeaser.sprites[TailFeather(i)].scaleY = Custom.LerpMap(i, tailFeathersLength - 1, 0f, 0.3f, 0.8f);
-                float num9 = Custom.VecToDeg(playerSpineData.perp);
-                sLeaser.sprites[TailFeather(i)].rotation = ((num9 < 0f) ? (num9 + 180f) : num9);
+                float perpAngle = Custom.VecToDeg(playerSpineData.perp);
+                sLeaser.sprites[TailFeather(i)].rotation = ((perpAngle < 0f) ? (perpAngle + 180f) : perpAngle);
             }
         }
 
