@@ -31,7 +31,7 @@ namespace renlenor.MirosSlug.Hook
 
         int Beak(int i)
         {
-            return startLength + i + 1;
+            return startLength + eyeLength + i;
         }
 
         int Eye
@@ -44,12 +44,12 @@ namespace renlenor.MirosSlug.Hook
 
         int Feather(int i)
         {
-            return startLength + beakLength + i + 1;
+            return startLength + eyeLength + beakLength + i;
         }
 
         int TailFeather(int i)
         {
-            return startLength + beakLength + feathersLength + i + 1;
+            return startLength + eyeLength + beakLength + feathersLength + i;
         }
 
         public void InitiateSprites(RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam)
@@ -63,9 +63,9 @@ namespace renlenor.MirosSlug.Hook
             Array.Resize(ref sLeaser.sprites, sLeaser.sprites.Length + eyeLength + beakLength + feathersLength + tailFeathersLength);
 
 
-            sLeaser.sprites[startLength] = new FSprite("Circle20", true);
-            sLeaser.sprites[startLength].scale = 0.15f;
-            sLeaser.sprites[startLength].color = color;
+            sLeaser.sprites[Eye] = new FSprite("Circle20", true);
+            sLeaser.sprites[Eye].scale = 0.15f;
+            sLeaser.sprites[Eye].color = color;
 
             for (int i = 0; i < beakLength;i++) 
             {
@@ -147,9 +147,9 @@ namespace renlenor.MirosSlug.Hook
 
             }
 
-            sLeaser.sprites[startLength].SetPosition(sLeaser.sprites[9].GetPosition());
-            sLeaser.sprites[startLength].y += 3f;
-            sLeaser.sprites[startLength].x -= 1 * player.player.flipDirection;
+            sLeaser.sprites[Eye].SetPosition(sLeaser.sprites[9].GetPosition());
+            sLeaser.sprites[Eye].y += 3f;
+            sLeaser.sprites[Eye].x -= 1 * player.player.flipDirection;
 
             Vector2 upperPos = Vector2.Lerp(player.player.bodyChunks[0].lastLastPos, player.player.bodyChunks[0].pos, timeStacker);
             Vector2 lowerPos = Vector2.Lerp(player.player.bodyChunks[1].lastLastPos, player.player.bodyChunks[1].pos, timeStacker);
@@ -184,7 +184,7 @@ namespace renlenor.MirosSlug.Hook
 
         public void ApplyPalette(RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam, RoomPalette palette)
         {
-            sLeaser.sprites[startLength].color = color;
+            sLeaser.sprites[Eye].color = color;
         }
 
         public bool IsHitAvailable
